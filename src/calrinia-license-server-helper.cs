@@ -115,18 +115,9 @@ Issue '-help' command for more information.
     }
     class Program
     {
-        static void Main(string[] args)
+        //Check if elevated
+        static Boolean CheckElevation()
         {
-            
-            String uuid;
-            
-            //Messages and menu item class
-            Messaging messages = new Messaging();
-
-            //Intro messages
-            Console.WriteLine(messages.intro);
-
-            //Check if elevated
             var identity = WindowsIdentity.GetCurrent();
             var principal = new WindowsPrincipal(identity);
             Boolean elevated;
@@ -149,6 +140,23 @@ Issue '-help' command for more information.
                 Console.WriteLine("\n");
                 elevated = false;
             }
+
+            return elevated;
+        }
+
+        static void Main(string[] args)
+        {
+            
+            String uuid;
+            
+            //Messages and menu item class
+            Messaging messages = new Messaging();
+
+            //Intro messages
+            Console.WriteLine(messages.intro);
+
+            //Check if elevated
+            Boolean elevated = CheckElevation();
 
 
             Boolean isTrue = false;
@@ -342,6 +350,12 @@ Issue '-help' command for more information.
                         //Launch interface in default browser on localhost:5054
                         Process.Start("http://localhost:5054");
                         Console.WriteLine("\n");
+                        break;
+
+                    case "-chkadm":
+
+                        //Re-run the elevation check from start-up
+                        elevated = CheckElevation();
                         break;
 
                     case "-chammy":
