@@ -159,11 +159,11 @@ Issue '-help' command for more information.
             Boolean elevated = CheckElevation();
 
 
-            Boolean isTrue = false;
+            Boolean quit = false;
 
             //Stays within loop until we want to break
 
-            while (isTrue == false) { 
+            while (quit == false) { 
 
                
 
@@ -233,7 +233,7 @@ Issue '-help' command for more information.
                     case "-quit":
 
                         //We're done here
-                        isTrue = true;
+                        quit = true;
                         break;
 
                     case "-regsvc":
